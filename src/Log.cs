@@ -135,7 +135,7 @@ public class Log
                 StackTrace st = new StackTrace(true);//建立堆栈跟踪
                 StackFrame sf = st.GetFrame(1);//获取调用这个方法的地址
                 string fileName = sf.GetFileName();//获取文件路径
-                int index = fileName.LastIndexOf('\\');
+                int index = fileName.LastIndexOfAny(new char[] { '\\', '/' });
                 fileName = fileName.Substring(index + 1, fileName.LastIndexOf('.') - index - 1);
                 s = fileName + "." + sf.GetMethod().Name + "():" + sf.GetFileLineNumber() + "   --> " + s;
                 if (whiteDictionary.Count > 0 && !whiteDictionary.ContainsKey(fileName))//如果白名单不是空将不显示没有包括的类
@@ -178,7 +178,7 @@ public class Log
                 StackTrace st = new StackTrace(true);//建立堆栈跟踪
                 StackFrame sf = st.GetFrame(1);//获取调用这个方法的地址
                 string fileName = sf.GetFileName();//获取文件路径
-                int index = fileName.LastIndexOf('\\');
+                int index = fileName.LastIndexOfAny(new char[] { '\\', '/' });
                 fileName = fileName.Substring(index + 1, fileName.LastIndexOf('.') - index - 1);
                 s = fileName + "." + sf.GetMethod().Name + "():" + sf.GetFileLineNumber() + "   --> " + s;
                 if (whiteDictionary.Count > 0 && !whiteDictionary.ContainsKey(fileName))//如果白名单不是空将不显示没有包括的类
@@ -220,7 +220,7 @@ public class Log
                 StackTrace st = new StackTrace(true);//建立堆栈跟踪
                 StackFrame sf = st.GetFrame(1);//获取调用这个方法的地址
                 string fileName = sf.GetFileName();//获取文件路径
-                int index = fileName.LastIndexOf('\\');
+                int index = fileName.LastIndexOfAny(new char[] { '\\', '/' });
                 fileName = fileName.Substring(index + 1, fileName.LastIndexOf('.') - index - 1);
                 s = fileName + "." + sf.GetMethod().Name + "():" + sf.GetFileLineNumber() + "   --> " + s;
                 if (whiteDictionary.Count > 0 && !whiteDictionary.ContainsKey(fileName))//如果白名单不是空将不显示没有包括的类
@@ -259,7 +259,7 @@ public class Log
 				StackTrace st = new StackTrace(true);//建立堆栈跟踪
 				StackFrame sf = st.GetFrame(1);//获取调用这个方法的地址
 				string fileName = sf.GetFileName();//获取文件路径
-                int index = fileName.LastIndexOf('\\');
+                int index = fileName.LastIndexOfAny(new char[] { '\\', '/' });
                 fileName = fileName.Substring(index + 1, fileName.LastIndexOf('.') - index - 1);
                 str = fileName + "." + sf.GetMethod().Name + "():" + sf.GetFileLineNumber() + "   --> " + str;
                 if (whiteDictionary.Count > 0 && !whiteDictionary.ContainsKey(fileName))//如果白名单不是空将不显示没有包括的类
@@ -414,7 +414,7 @@ public class Log
                 else
                     len++;
             }
-            if (len == LineLength)
+            if (len >= LineLength)
             {
                 len = 0;
                 sb.Append("\n");
