@@ -93,7 +93,7 @@ public class Log
                 return;
             }
             lastStringError = stack;
-            string[] logs = stack.Split('\n');
+            string[] logs = (condition + "\n" + stack).Split('\n');//错误信息和堆栈
             if (ListInfo.Count > LineCount)
             {
                 ListInfo.RemoveAt(0);
@@ -134,7 +134,7 @@ public class Log
             {
                 StackTrace st = new StackTrace(true);//建立堆栈跟踪
                 StackFrame sf = st.GetFrame(1);//获取调用这个方法的地址
-                string fileName = sf.GetFileName();//获取文件路径
+                string fileName = sf.GetFileName() ?? sf.GetMethod().DeclaringType.Name + ".cs";//获取文件路径，无调试符号时用类名
                 int index = fileName.LastIndexOfAny(new char[] { '\\', '/' });
                 fileName = fileName.Substring(index + 1, fileName.LastIndexOf('.') - index - 1);
                 s = fileName + "." + sf.GetMethod().Name + "():" + sf.GetFileLineNumber() + "   --> " + s;
@@ -177,7 +177,7 @@ public class Log
             {
                 StackTrace st = new StackTrace(true);//建立堆栈跟踪
                 StackFrame sf = st.GetFrame(1);//获取调用这个方法的地址
-                string fileName = sf.GetFileName();//获取文件路径
+                string fileName = sf.GetFileName() ?? sf.GetMethod().DeclaringType.Name + ".cs";//获取文件路径，无调试符号时用类名
                 int index = fileName.LastIndexOfAny(new char[] { '\\', '/' });
                 fileName = fileName.Substring(index + 1, fileName.LastIndexOf('.') - index - 1);
                 s = fileName + "." + sf.GetMethod().Name + "():" + sf.GetFileLineNumber() + "   --> " + s;
@@ -219,7 +219,7 @@ public class Log
             {
                 StackTrace st = new StackTrace(true);//建立堆栈跟踪
                 StackFrame sf = st.GetFrame(1);//获取调用这个方法的地址
-                string fileName = sf.GetFileName();//获取文件路径
+                string fileName = sf.GetFileName() ?? sf.GetMethod().DeclaringType.Name + ".cs";//获取文件路径，无调试符号时用类名
                 int index = fileName.LastIndexOfAny(new char[] { '\\', '/' });
                 fileName = fileName.Substring(index + 1, fileName.LastIndexOf('.') - index - 1);
                 s = fileName + "." + sf.GetMethod().Name + "():" + sf.GetFileLineNumber() + "   --> " + s;
@@ -258,7 +258,7 @@ public class Log
             {
 				StackTrace st = new StackTrace(true);//建立堆栈跟踪
 				StackFrame sf = st.GetFrame(1);//获取调用这个方法的地址
-				string fileName = sf.GetFileName();//获取文件路径
+				string fileName = sf.GetFileName() ?? sf.GetMethod().DeclaringType.Name + ".cs";//获取文件路径，无调试符号时用类名
                 int index = fileName.LastIndexOfAny(new char[] { '\\', '/' });
                 fileName = fileName.Substring(index + 1, fileName.LastIndexOf('.') - index - 1);
                 str = fileName + "." + sf.GetMethod().Name + "():" + sf.GetFileLineNumber() + "   --> " + str;

@@ -99,6 +99,19 @@ public class LogTests
     }
 
     [Fact]
+    public void CallerWithoutFileNameStillLogs()
+    {
+        //经反射调用：调用者没有文件名（如无调试符号的版本）
+        listen();
+        Log.ShowLogWarning = true;
+        Log.ShowLogError = true;
+        foreach (string name in new[] { "info", "infoWarning", "infoError" })
+            typeof(Log).GetMethod(name).Invoke(null, new object[] { new object[] { name } });
+        typeof(Log).GetMethod("show").Invoke(null, new object[] { "show", "Common" });
+        Assert.Equal(new[] { "info", "infoWarning", "infoError", "show" }, Log.ListInfo.ConvertAll(line => line.Substring(line.LastIndexOf(' ') + 1)));
+    }
+
+    [Fact]
     public void WriteLogAppendsEachKindToItsDatedFile()
     {
         DateTime d = DateTime.Now;
@@ -157,7 +170,8 @@ public class LogTests
         List<string> list = Log.ListInfo;
         Assert.Equal(2, list.FindAll(line => line == errorStart).Count);
         Assert.Equal(errorStart, list[0]);
-        Assert.Contains("LogTests." + nameof(EngineErrorsAreCapturedOncePerStack), list[1]);
+        Assert.Equal("boom", list[1]);
+        Assert.Contains("LogTests." + nameof(EngineErrorsAreCapturedOncePerStack), list[2]);
         Assert.Equal("Error---------End---------------", list[list.Count - 1]);
     }
 
