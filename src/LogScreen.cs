@@ -7,7 +7,7 @@ public class LogScreen : MonoBehaviour
     static GUIStyle gui; //GUI的样式
     public static GameObject game; //自身对象
     int fontHeight = 16;
-    float[,] touchDounw = new float[2, 3];
+    float[,] touchDown = new float[2, 3];
     Vector2[] touchPosition = new Vector2[2];
     public static void Init(Font font)
     {
@@ -62,76 +62,76 @@ public class LogScreen : MonoBehaviour
             if (!isDown)
             {
                 isDown = true;
-                touchDounw[0, 0] = Input.GetTouch(0).position.y;
-                touchDounw[1, 0] = Input.GetTouch(1).position.y;
+                touchDown[0, 0] = Input.GetTouch(0).position.y;
+                touchDown[1, 0] = Input.GetTouch(1).position.y;
             }
-            touchDounw[0, 1] += Input.GetTouch(0).deltaTime;
-            touchDounw[1, 1] += Input.GetTouch(1).deltaTime;
+            touchDown[0, 1] += Input.GetTouch(0).deltaTime;
+            touchDown[1, 1] += Input.GetTouch(1).deltaTime;
 
-            touchDounw[0, 2] = Input.GetTouch(0).position.y;
-            touchDounw[1, 2] = Input.GetTouch(1).position.y;
+            touchDown[0, 2] = Input.GetTouch(0).position.y;
+            touchDown[1, 2] = Input.GetTouch(1).position.y;
             touchPosition[0] = Input.GetTouch(0).position;
             touchPosition[1] = Input.GetTouch(1).position;
         }
         if (Input.touchCount == 0 && isDown)
         {
-            if (touchDounw[0, 1] > 0.5f && touchDounw[1, 1] > 0.5f && touchDounw[0, 0] > Screen.height - Screen.height * 0.4 && touchDounw[1, 0] < Screen.height * 0.4 && touchPosition[0].x < Screen.width * 0.2 && touchPosition[1].x < Screen.width * 0.2)
+            if (touchDown[0, 1] > 0.5f && touchDown[1, 1] > 0.5f && touchDown[0, 0] > Screen.height - Screen.height * 0.4 && touchDown[1, 0] < Screen.height * 0.4 && touchPosition[0].x < Screen.width * 0.2 && touchPosition[1].x < Screen.width * 0.2)
             {
                 isShow = !isShow;
-                touchDounw[0, 0] = 0;
-                touchDounw[0, 1] = 0;
-                touchDounw[1, 0] = 0;
-                touchDounw[1, 1] = 0;
+                touchDown[0, 0] = 0;
+                touchDown[0, 1] = 0;
+                touchDown[1, 0] = 0;
+                touchDown[1, 1] = 0;
             }
             isDown = false;
-            if (touchDounw[0, 1] > 0.3 || touchDounw[1, 1] > 0.3 || touchDounw[0, 0] == 0 || touchDounw[1, 0] == 0)
+            if (touchDown[0, 1] > 0.3 || touchDown[1, 1] > 0.3 || touchDown[0, 0] == 0 || touchDown[1, 0] == 0)
             {
-                touchDounw[0, 0] = 0;
-                touchDounw[0, 1] = 0;
-                touchDounw[1, 0] = 0;
-                touchDounw[1, 1] = 0;
+                touchDown[0, 0] = 0;
+                touchDown[0, 1] = 0;
+                touchDown[1, 0] = 0;
+                touchDown[1, 1] = 0;
             }
-            else if (touchDounw[0, 1] < 0.3 && touchDounw[1, 1] < 0.3)
+            else if (touchDown[0, 1] < 0.3 && touchDown[1, 1] < 0.3)
             {
-                if (touchDounw[0, 0] - touchDounw[0, 2] > Screen.height * 0.4 && touchDounw[1, 0] - touchDounw[1, 2] > Screen.height * 0.4)
+                if (touchDown[0, 0] - touchDown[0, 2] > Screen.height * 0.4 && touchDown[1, 0] - touchDown[1, 2] > Screen.height * 0.4)
                 {
                     isShow = true;
                 }
-                else if (touchDounw[0, 0] - touchDounw[0, 2] < -Screen.height * 0.4 && touchDounw[1, 0] - touchDounw[1, 2] < -Screen.height * 0.4)
+                else if (touchDown[0, 0] - touchDown[0, 2] < -Screen.height * 0.4 && touchDown[1, 0] - touchDown[1, 2] < -Screen.height * 0.4)
                 {
                     isShow = false;
                 }
-                touchDounw[0, 0] = 0;
-                touchDounw[0, 1] = 0;
-                touchDounw[1, 0] = 0;
-                touchDounw[1, 1] = 0;
+                touchDown[0, 0] = 0;
+                touchDown[0, 1] = 0;
+                touchDown[1, 0] = 0;
+                touchDown[1, 1] = 0;
 
             }
         }
         if (Input.touchCount == 0)
         {
             isDown = false;
-            if (touchDounw[0, 1] > 0.3 || touchDounw[1, 1] > 0.3 || touchDounw[0, 0] == 0 || touchDounw[1, 0] == 0)
+            if (touchDown[0, 1] > 0.3 || touchDown[1, 1] > 0.3 || touchDown[0, 0] == 0 || touchDown[1, 0] == 0)
             {
-                touchDounw[0, 0] = 0;
-                touchDounw[0, 1] = 0;
-                touchDounw[1, 0] = 0;
-                touchDounw[1, 1] = 0;
+                touchDown[0, 0] = 0;
+                touchDown[0, 1] = 0;
+                touchDown[1, 0] = 0;
+                touchDown[1, 1] = 0;
             }
-            else if (touchDounw[0, 1] < 0.3 && touchDounw[1, 1] < 0.3)
+            else if (touchDown[0, 1] < 0.3 && touchDown[1, 1] < 0.3)
             {
-                if (touchDounw[0, 0] < -Screen.height * 0.4 && touchDounw[1, 0] < -Screen.height * 0.4)
+                if (touchDown[0, 0] < -Screen.height * 0.4 && touchDown[1, 0] < -Screen.height * 0.4)
                 {
                     isShow = true;
                 }
-                else if (touchDounw[0, 0] > Screen.height * 0.4 && touchDounw[1, 0] > Screen.height * 0.4)
+                else if (touchDown[0, 0] > Screen.height * 0.4 && touchDown[1, 0] > Screen.height * 0.4)
                 {
                     isShow = false;
                 }
-                touchDounw[0, 0] = 0;
-                touchDounw[0, 1] = 0;
-                touchDounw[1, 0] = 0;
-                touchDounw[1, 1] = 0;
+                touchDown[0, 0] = 0;
+                touchDown[0, 1] = 0;
+                touchDown[1, 0] = 0;
+                touchDown[1, 1] = 0;
 
             }
         }
