@@ -12,7 +12,7 @@ public class Log
     public static bool IsShow = true; //是否打印log
     public static bool IsTraceInfo = true;//是否显示文件和所在方法
     public static bool IsTime = true;//显示时间
-    private static string dataTime;//创建文件的时间
+    private static string dateTime;//创建文件的时间
     private static bool _writeLog = false;//是否保存log
     private static Dictionary<string, bool> whiteDictionary = new Dictionary<string, bool>();//是否打印类
     private static bool isUnityDebugBuild = false;
@@ -71,7 +71,7 @@ public class Log
         //创建保存log的文件夹
         if (Application.platform != RuntimePlatform.IPhonePlayer && Application.platform != RuntimePlatform.Android)
         {
-            dataTime = System.DateTime.Now.Year.ToString() + "年" + System.DateTime.Now.Month.ToString() + "月" + System.DateTime.Now.Day + "日";
+            dateTime = System.DateTime.Now.Year.ToString() + "年" + System.DateTime.Now.Month.ToString() + "月" + System.DateTime.Now.Day + "日";
             if (!Directory.Exists("c:/UnityLog"))
                 Directory.CreateDirectory("c:/UnityLog");
         }
@@ -290,9 +290,9 @@ public class Log
     {
         StreamWriter sw = null;
         if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
-            sw = new StreamWriter(Application.persistentDataPath + "/" + dataTime + "-Log.txt", true, System.Text.Encoding.UTF8);
+            sw = new StreamWriter(Application.persistentDataPath + "/" + dateTime + "-Log.txt", true, System.Text.Encoding.UTF8);
         else
-            sw = new StreamWriter("c:/UnityLog/" + dataTime + "-Log.txt", true, System.Text.Encoding.UTF8);
+            sw = new StreamWriter("c:/UnityLog/" + dateTime + "-Log.txt", true, System.Text.Encoding.UTF8);
         if (isLogTime)
         {
             LogSystemInfo(sw);
@@ -307,9 +307,9 @@ public class Log
     {
         StreamWriter sw = null;
         if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
-            sw = new StreamWriter(Application.persistentDataPath + "/" + dataTime + "-LogError.txt", true, System.Text.Encoding.UTF8);
+            sw = new StreamWriter(Application.persistentDataPath + "/" + dateTime + "-LogError.txt", true, System.Text.Encoding.UTF8);
         else
-            sw = new StreamWriter("c:/UnityLog/" + dataTime + "-LogError.txt", true, System.Text.Encoding.UTF8);
+            sw = new StreamWriter("c:/UnityLog/" + dateTime + "-LogError.txt", true, System.Text.Encoding.UTF8);
         if (isLogTimeError)
         {
             LogSystemInfo(sw);
@@ -324,9 +324,9 @@ public class Log
     {
         StreamWriter sw = null;
         if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
-            sw = new StreamWriter(Application.persistentDataPath + "/" + dataTime + "-LogWarning.txt", true, System.Text.Encoding.UTF8);
+            sw = new StreamWriter(Application.persistentDataPath + "/" + dateTime + "-LogWarning.txt", true, System.Text.Encoding.UTF8);
         else
-            sw = new StreamWriter("c:/UnityLog/" + dataTime + "-LogWarning.txt", true, System.Text.Encoding.UTF8);
+            sw = new StreamWriter("c:/UnityLog/" + dateTime + "-LogWarning.txt", true, System.Text.Encoding.UTF8);
         if (isLogTimeWarning)
         {
             LogSystemInfo(sw);
