@@ -105,7 +105,7 @@ public class Log
                 {
                     ListInfo.RemoveAt(0);
                 }
-                ListInfo.Add(item.ToString());
+                ListInfo.Add(item);
             }
             ListInfo.Add("Error---------End---------------");
         }
